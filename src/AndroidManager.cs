@@ -59,6 +59,7 @@ public class AndroidManager : MonoBehaviour {
 		AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;
 		AndroidInAppPurchaseManager.ActionProductConsumed += OnProductConsumed;
 		AndroidInAppPurchaseManager.ActionBillingSetupFinished += OnBillingConnected;
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinised;
 		
 		AndroidInAppPurchaseManager.Client.Connect();
 

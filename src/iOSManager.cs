@@ -166,6 +166,7 @@ public class iOSManager : MonoBehaviour
 	public void EventRatePopUp(string title, string message)
 	{
 		ProjectManager.DebugMessage("iOSManager: attempting to open rate pop-up dialog");
+		AndroidManager.Instance.EventPopUp(title, message);
 	}
 
 	public void EventPopUp(string title, string message)

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Alien : MonoBehaviour
+{
+    public void DestroyAlien()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Astronaut : MonoBehaviour
+{
+    public void Collect()
+    {
+        gameObject.SetActive(false);
+    }
+}
