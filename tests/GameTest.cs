@@ -2,6 +2,8 @@
 // game's server stand-in on a port of its own and a fresh device's saved data.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +11,7 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-	const int port = 5181;
+	static readonly int port = FreePort();
 	static readonly TextWriter console = Console.Out;
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".prefs");
 	readonly IDisposable server;
@@ -23,6 +25,15 @@ public abstract class GameTest : IDisposable
 		server = ScoreServer.Start(port);
 		Console.SetOut(output);
 		Commands.Start();
+	}
+
+	static int FreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int free = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return free;
 	}
 
 	protected static GameManager Game { get { return GameManager.Instance; } }
