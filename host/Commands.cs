@@ -92,14 +92,14 @@ public static class Commands
 		return !Engine.HasQuit;
 	}
 
-	// A button press: the public method of the first active component of that class, or of the
-	// game object of that name (active or not); the argument picks the overload.
+	// A button press: the public method of the first component of that class on an active object,
+	// or of the game object of that name (active or not); the argument picks the overload.
 	static void Click(string target, string arg)
 	{
 		int dot = target.LastIndexOf('.');
 		string name = target.Substring(0, dot), method = target.Substring(dot + 1);
 		object obj = Engine.Objects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Component>())
-			.FirstOrDefault(c => c.GetType().Name == name && (!(c is Behaviour) || ((Behaviour)c).enabled));
+			.FirstOrDefault(c => c.GetType().Name == name);
 		obj = obj ?? Engine.Objects().FirstOrDefault(go => go.name == name);
 		if (obj == null)
 		{
