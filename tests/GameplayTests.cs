@@ -18,6 +18,13 @@ public abstract class PlayTest : GameTest
 		return Gameplay;
 	}
 
+	// The restart button, waited until play has begun again (no tutorial after the first game).
+	protected void Replay()
+	{
+		Run("click GameplayManager.RestartGame", "wait 4.5");
+		Assert.Equal(GAME, Gameplay.state);
+	}
+
 	// Tom hits the planet and the lose menu opens.
 	protected void Lose()
 	{
@@ -282,12 +289,12 @@ public class GameplayTests : PlayTest
 		Play();
 		Lose();
 		Assert.DoesNotContain("interstitial", Printed());
-		Run("click GameplayManager.RestartGame", "wait 4.5");
+		Replay();
 		Lose();
 		Assert.Contains("[ad] interstitial shown", Printed());
 		Game.losesCount = 2;
 		Game.noAds = 1;
-		Run("click GameplayManager.RestartGame", "wait 4.5");
+		Replay();
 		Lose();
 		Assert.DoesNotContain("interstitial", Printed());
 	}
@@ -303,7 +310,7 @@ public class GameplayTests : PlayTest
 		Lose();
 		Run("wait 1.5");
 		Assert.Contains("[popup] " + ProjectManager.appRate_Title + ": " + ProjectManager.appRate_Message, Printed());
-		Run("click GameplayManager.RestartGame", "wait 4.5");
+		Replay();
 		Lose();
 		Run("wait 1.5");
 		Assert.DoesNotContain("[popup]", Printed());
