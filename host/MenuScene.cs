@@ -15,6 +15,7 @@ public static class MenuScene
 
 		menu.musicClips = Clips("MenuMusic", 3);
 		menu.musicSource = Source(Obj("Music"));
+		menu.musicSource.loop = true;
 		menu.fadeDuration = 0.5f;
 		menu.menuCurveX = menu.menuCurveY = Curve(0, 0, 1, 1);
 		menu.menuDuration = 0.3f;
