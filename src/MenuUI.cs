@@ -606,6 +606,7 @@ public class MenuUI : MonoBehaviour
     // Ir al menú del ranking.
 	public void SetLeaderboard()
 	{
+		state = MenuUI.MenuState.SETTINGS;
 		leaderboardObject.SetActive(true);
 		defaultObject.SetActive(false);
 		optionsObject.SetActive(false);

@@ -69,7 +69,8 @@ public class MenuTests : GameTest
 		Assert.True(Shows("Default") && !Shows("Shop") && Menu.state == MenuUI.MenuState.DEFAULT);
 		Run("click MenuUI.SetLeaderboard", "wait 1");
 		Assert.True(Shows("Leaderboard") && !Shows("Default"));
-		Run("click MenuUI.SetDefault", "wait 0.2");
+		Run("key Escape", "wait 0.2");
+		Assert.False(Engine.HasQuit);
 		Assert.True(Shows("Default") && Shows("Leaderboard"));
 		Run("wait 0.2");
 		Assert.False(Shows("Leaderboard"));
