@@ -125,7 +125,7 @@ public static class Commands
 				return;
 			}
 		}
-		Console.WriteLine("no method " + target + (arg == null ? "()" : "(" + arg + ")"));
+		Console.WriteLine((obj is GameObject ? "no active component " + name + " and no object method " : "no method ") + target + (arg == null ? "()" : "(" + arg + ")"));
 	}
 
 	static bool TryConvert(string arg, Type type, out object value)
