@@ -98,7 +98,7 @@ namespace Facebook.Unity
 				string id = "user-" + name.ToLowerInvariant().Replace(' ', '-');
 				userName = name;
 				IsLoggedIn = true;
-				AccessToken.CurrentAccessToken = new AccessToken { UserId = id.ToString(), Permissions = new List<string>(perms) };
+				AccessToken.CurrentAccessToken = new AccessToken { UserId = id, Permissions = new List<string>(perms) };
 				Console.WriteLine("[facebook] login dialog: " + name + " logged in");
 				result.AccessToken = AccessToken.CurrentAccessToken;
 				result.RawResult = "{\"user_id\":\"" + id + "\"}";

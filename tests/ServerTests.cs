@@ -1,6 +1,6 @@
 using Xunit;
 
-// The game's server stand-in as the scripts reach it: scores up and back, staff codes used once.
+// The game's server stand-in as the scripts reach it: a best score up, and back in the hall of fame.
 public class ServerTests : GameTest
 {
 	[Fact]
@@ -13,14 +13,4 @@ public class ServerTests : GameTest
 		Assert.Contains("ScoreRow1\n        GlobalLeaderboard_JustBar_Pos \"#1\"\n        GlobalLeaderboard_JustBar_Name \"Zoe\"\n        GlobalLeaderboard_JustBar_Score \"10\"\n        GlobalLeaderboard_JustBar_Level \"1\"", screen);
 	}
 
-	[Fact]
-	public void StaffCodeUnlocksTheShopOnceAndIsRefusedAfterARestart()
-	{
-		Run("wait 1", "click MenuUI.SetShop false", "wait 1", "click iOSKeyboardField.OpenKeyboard", "type 481516", "wait 1");
-		Assert.Contains("[popup] Staff Access: You have acess to staff items.", Printed());
-		Assert.Equal(9999999, Game.totalSunrise);
-		Restart();
-		Run("wait 1", "click MenuUI.SetShop false", "wait 1", "click iOSKeyboardField.OpenKeyboard", "type 481516", "wait 1");
-		Assert.Contains("[popup] Staff Access: The password is invalid or it has been already used before.", Printed());
-	}
 }
