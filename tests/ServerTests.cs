@@ -12,5 +12,4 @@ public class ServerTests : GameTest
 		string screen = Commands.Screen();
 		Assert.Contains("ScoreRow1\n        GlobalLeaderboard_JustBar_Pos \"#1\"\n        GlobalLeaderboard_JustBar_Name \"Zoe\"\n        GlobalLeaderboard_JustBar_Score \"10\"\n        GlobalLeaderboard_JustBar_Level \"1\"", screen);
 	}
-
 }
