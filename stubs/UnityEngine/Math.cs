@@ -11,8 +11,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
-		public static Vector2 up { get { return new Vector2(0, 1); } }
 		public static Vector2 down { get { return new Vector2(0, -1); } }
 		public static Vector2 left { get { return new Vector2(-1, 0); } }
 		public static Vector2 right { get { return new Vector2(1, 0); } }
@@ -52,12 +50,10 @@ namespace UnityEngine
 		public float x, y, z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
@@ -162,9 +158,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random random = new System.Random();
-
-		public static void InitState(int seed) { random = new System.Random(seed); }
+		static readonly System.Random random = new System.Random();
 
 		// The int form leaves out max, the float form keeps it, as in Unity.
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }

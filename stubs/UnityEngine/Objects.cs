@@ -129,11 +129,6 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, Transform parent) : this(name)
-		{
-			transform.SetParent(parent, false);
-		}
-
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy); } }
@@ -333,7 +328,6 @@ namespace UnityEngine
 		}
 
 		public void Translate(Vector3 translation) { localPosition += translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(float x, float y, float z) { eulerAngles = eulerAngles + new Vector3(x, y, z); }
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -389,8 +383,6 @@ namespace UnityEngine
 			Engine.Resume(c);
 			return c;
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Coroutine

@@ -36,7 +36,7 @@ namespace UnityEngine
 		public static Touch[] touches { get { return (Touch[])Engine.touches.Clone(); } }
 	}
 
-	public enum TouchScreenKeyboardType { Default, NumberPad }
+	public enum TouchScreenKeyboardType { Default }
 
 	// The on-screen keyboard: the host sets text and done when the player types.
 	public class TouchScreenKeyboard
@@ -117,7 +117,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteAll() { values.Clear(); }
 
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
@@ -194,7 +193,6 @@ namespace UnityEngine.Events
 		List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
 		public void Invoke()
 		{
