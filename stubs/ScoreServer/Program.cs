@@ -54,7 +54,7 @@ public static class ScoreServer
 				{
 					social.Add(new int[] { int.Parse(part[1]), int.Parse(part[2]) });
 				}
-				else if (part.Length > 0)
+				else if (part.Length > 0 && !line.StartsWith("#"))
 				{
 					throw new FormatException("codes.txt: bad line '" + line + "'");
 				}
