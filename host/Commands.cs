@@ -113,15 +113,7 @@ public static class Commands
 			if (parameters.Length == (arg == null ? 0 : 1) && (arg == null || TryConvert(arg, parameters[0].ParameterType, out value)))
 			{
 				object[] args = arg == null ? new object[0] : new object[] { value };
-				try
-				{
-					m.Invoke(obj, args);
-				}
-				catch (TargetInvocationException e)
-				{
-					Engine.Errors.Add(e.InnerException);
-					Console.Error.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
-				}
+				Engine.Run(() => m.Invoke(obj, args));
 				return;
 			}
 		}

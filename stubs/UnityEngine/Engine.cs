@@ -145,7 +145,9 @@ namespace UnityEngine
 			touches = pendingTouches;
 			pendingTouches = new Touch[0];
 
-			foreach (Behaviour b in Live())
+			// Scripts that come alive during the frame start on the next one.
+			List<Behaviour> live = Live();
+			foreach (Behaviour b in live)
 			{
 				if (b.awoken && !b.started && b.isActiveAndEnabled)
 				{
@@ -153,7 +155,7 @@ namespace UnityEngine
 					Send(b, "Start");
 				}
 			}
-			Call("FixedUpdate");
+			Call(live, "FixedUpdate");
 			foreach (GameObject go in objects.ToArray())
 			{
 				if (go.activeInHierarchy)
@@ -164,7 +166,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			Call("Update");
+			Call(live, "Update");
 
 			foreach (Invocation i in invokes.Where(i => i.due <= Time.time).OrderBy(i => i.due).ToArray())
 			{
@@ -186,7 +188,7 @@ namespace UnityEngine
 				}
 			}
 			ResumeCoroutines(false);
-			Call("LateUpdate");
+			Call(live, "LateUpdate");
 			inEndOfFrame = true;
 			ResumeCoroutines(true);
 			inEndOfFrame = false;
@@ -206,9 +208,9 @@ namespace UnityEngine
 			touches = new Touch[0];
 		}
 
-		static void Call(string message)
+		static void Call(List<Behaviour> live, string message)
 		{
-			foreach (Behaviour b in Live())
+			foreach (Behaviour b in live)
 			{
 				if (b.started && b.isActiveAndEnabled)
 				{
@@ -314,7 +316,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Run(Action action)
+		// Runs script code: an exception is printed and kept, and the caller goes on.
+		public static void Run(Action action)
 		{
 			try
 			{
