@@ -163,7 +163,8 @@ public static class GameScene
 		player.backLerp = 2;
 		player.moveLerp = 5;
 		player.backSpeed = 0.5f;
-		player.desktopSpeed = player.iosSpeed = player.androidSpeed = 0.05f;
+		player.desktopSpeed = 3;
+		player.iosSpeed = player.androidSpeed = 0.05f;
 		player.clampSpeed = 3;
 		player.godDuration = 5;
 		player.freezeTimeScale = 0.5f;

@@ -306,7 +306,7 @@ public class AndroidManager : MonoBehaviour {
 	public void AndroidDestroyBanner()
 	{
 		ProjectManager.DebugMessage("AndroidManager: destroying created banner");
-		if(banner != null && GameManager.Instance.noAds == 0)
+		if(banner != null)
 		{
 			AndroidAdMob.Client.DestroyBanner(banner.id);
 			banner = null;

@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour
 		ProjectManager.DebugMessage("GameManager: trying to upload to MySQL the following data. Name: " + name + ". Score: " + score + ". Level: " + level);
 		string hash = MD5.Md5Sum(name + score + ProjectManager.secretKey);
 		string post_url = ProjectManager.addScoreURL + "name=" + WWW.EscapeURL(name) + "&score=" + WWW.EscapeURL(score.ToString()) + "&level=" + WWW.EscapeURL(level.ToString())
-			+ "&time=" + playedTime.ToString("F3") + "&hash=" + hash;
+			+ "&time=" + playedTime.ToString("F3", System.Globalization.CultureInfo.InvariantCulture) + "&hash=" + hash;
 		ProjectManager.DebugMessage(post_url);
 
 		// Post the URL to the site and create a download object to get the result.

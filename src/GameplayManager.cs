@@ -447,6 +447,7 @@ public class GameplayManager : MonoBehaviour
         }
 
         state = GameplayStates.PAUSE;
+        CancelInvoke("_ResumeGame");
         needMenu = true;
         menuTrans = pauseTrans;
         menuCounter = 0f;
@@ -490,7 +491,10 @@ public class GameplayManager : MonoBehaviour
 
     void _ResumeGame()
     {
-        AndroidManager.Instance.AndroidCreateBanner();
+        if (SceneManager.GetActiveScene().name != "Tutorial")
+        {
+            AndroidManager.Instance.AndroidCreateBanner();
+        }
 
         player.enabled = true;
         player.RestorePlayer();
@@ -623,9 +627,9 @@ public class GameplayManager : MonoBehaviour
 
     public void DeathPlanet()
     {
-        // Guarding on LOSE stops repeated hits from restarting the death sound after the menu is
-        // up.
-        if (state != GameplayStates.LOSE)
+        // Guarding on LOSE and WIN stops hits after the loss or win menu is up from restarting the
+        // death sound or banking the run's coins again.
+        if (state != GameplayStates.LOSE && state != GameplayStates.WIN)
         {
             deathSound.clip = planetSound;
             deathSound.Play();
@@ -643,7 +647,7 @@ public class GameplayManager : MonoBehaviour
 
     public void DeathSatellite()
     {
-        if (state != GameplayStates.LOSE)
+        if (state != GameplayStates.LOSE && state != GameplayStates.WIN)
         {
             deathSound.clip = otherSound;
             deathSound.Play();
@@ -669,6 +673,7 @@ public class GameplayManager : MonoBehaviour
 
     public void SetWin()
     {
+        state = GameplayStates.WIN;
         gameManager.totalCoins += currentCoins;
         // Winning sets maxLevel back to 1, so the next run starts from the first level.
         gameManager.maxLevel = 1;

@@ -172,7 +172,7 @@ public class HallOfFame : MonoBehaviour {
 			string[] _auxScores = new string[auxData.Length / 4];
 			string[] _auxMaxLevels = new string[auxData.Length / 4];
 			int toWho = 0;
-			for(int i = 0; i < auxData.Length; i++) {
+			for(int i = 0; i < auxData.Length / 4 * 4; i++) {
 				switch (toWho) {
 				case 0:
 					_names[counter] = auxData[i];
@@ -196,12 +196,12 @@ public class HallOfFame : MonoBehaviour {
 
 			_scores = new int[_auxScores.Length];
 			for(int i = 0; i < _scores.Length; i++) {
-				_scores[i] = int.Parse(_auxScores[i]);
+				int.TryParse(_auxScores[i], out _scores[i]);
 			}
 
 			_maxLevel = new int[_auxMaxLevels.Length];
 			for(int i = 0; i < _maxLevel.Length; i++) {
-				_maxLevel[i] = int.Parse(_auxMaxLevels[i]);
+				int.TryParse(_auxMaxLevels[i], out _maxLevel[i]);
 			}
 			
 			counter = 0;
@@ -273,7 +273,7 @@ public class HallOfFame : MonoBehaviour {
 			string[] _auxTimes = new string[auxData.Length / 4];
 			string[] _auxMaxLevels = new string[auxData.Length / 4];
 			int toWho = 0;
-			for(int i = 0; i < auxData.Length; i++) {
+			for(int i = 0; i < auxData.Length / 4 * 4; i++) {
 				switch (toWho) {
 				case 0:
 					_timeNames[counter] = auxData[i];
@@ -297,12 +297,12 @@ public class HallOfFame : MonoBehaviour {
 			
 			_timeTimes = new float[_auxTimes.Length];
 			for(int i = 0; i < _timeTimes.Length; i++) {
-				_timeTimes[i] = float.Parse(_auxTimes[i]);
+				float.TryParse(_auxTimes[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _timeTimes[i]);
 			}
 			
 			_timeMaxLevel = new int[_auxMaxLevels.Length];
 			for(int i = 0; i < _timeMaxLevel.Length; i++) {
-				_timeMaxLevel[i] = int.Parse(_auxMaxLevels[i]);
+				int.TryParse(_auxMaxLevels[i], out _timeMaxLevel[i]);
 			}
 			
 			counter = 0;
@@ -342,9 +342,9 @@ public class HallOfFame : MonoBehaviour {
 					timeElements[i].Initialize(timePositions[i], timeNames[i], timeTimes[i], timeMaxLevel[i]);
 				}
 			}
-
-			CheckPlayer();
 		}
+
+		CheckPlayer();
 		
 
 		iosManager.EventHidePreloader();

@@ -406,6 +406,7 @@ public class MenuUI : MonoBehaviour
 		defaultObject.SetActive(false);
 		optionsObject.SetActive(true);
 		creditsObject.SetActive(false);
+		isCredits = false;
 		resetObject.SetActive(false);
 		shopObject.SetActive(false);
 		leaderboardObject.SetActive(false);
@@ -564,6 +565,7 @@ public class MenuUI : MonoBehaviour
             }
 
 			state = MenuUI.MenuState.DEFAULT;
+			isCredits = false;
 
             // Panels are hidden only after the close animation of length menuDuration has played.
             Invoke("_SetDefault", menuDuration);

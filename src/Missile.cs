@@ -95,8 +95,12 @@ public class Missile : MonoBehaviour
         state = 0;
         timeCounter = 0f;
         coll.enabled = true;
-        // Re-enabling the component lets a disabled missile be launched again.
+        // Re-enabling the object, the component and the missile's visual lets a missile that has
+        // exploded and been hidden be launched again.
+        gameObject.SetActive(true);
         this.enabled = true;
+        missile.SetActive(true);
+        explosion.SetActive(false);
 
         if(useAudio)
         {

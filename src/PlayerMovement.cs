@@ -227,9 +227,11 @@ public class PlayerMovement : MonoBehaviour
                                 Time.smoothDeltaTime * moveLerp);
                         }
                         else {
-                            // Keyboard axes only decide whether to snap; nextVelocity is never
-                            // built from them, so any held key sets the downward drift at once.
-                            if (new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical")).magnitude != 0f) {
+                            // A held key snaps the velocity to the keyboard axes times
+                            // desktopSpeed; with no key it eases back to the downward drift.
+                            Vector2 axes = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
+                            if (axes.magnitude != 0f) {
+                                nextVelocity = axes * desktopSpeed;
                                 rb.velocity = nextVelocity;
                             }
                             else {

@@ -48,6 +48,7 @@ public class Shield : MonoBehaviour {
 
     public void SetShield() {
         timeCounter = 0;
+        CancelInvoke("HideShield");
         gameObject.SetActive(true);
         anim.Play("shield_start");
         // Loop waits for the default clip's length, so the clip assigned to anim should be

@@ -47,6 +47,7 @@ public class TomAnimation : MonoBehaviour {
 
 	private void ResetTouch()
 	{
+		touchCount = 0;
 		anim.Play("TomMenu", 0, 0f);
 
 		if(IsInvoking("PlayAnimation")) CancelInvoke("PlayAnimation");

@@ -1,5 +1,6 @@
 // The game scene's jobs (JOBS.md 21 to 33, power-ups and weapon in PowerUpTests), then the rules of
 // a game over they rest on.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -64,6 +65,8 @@ public class GameplayTests : PlayTest
 		Assert.True(Tom.rb.velocity.x < 0 && Tom.transform.position.x < tomX);
 		Assert.True(Tom.skins[0].GetComponent<SpriteRenderer>().flipX);
 		Assert.True(game.mainCamera.transform.position.y > cameraY);
+		Run("key RightArrow", "wait 0.02");
+		Assert.Equal(new Vector2(Tom.desktopSpeed, 0), Tom.rb.velocity);
 		Run("key Escape", "wait 0.1");
 		Assert.Equal(PAUSE, game.state);
 	}
@@ -96,6 +99,7 @@ public class GameplayTests : PlayTest
 	public void DeathBanksTheCoinsAndUploadsTheBestScore()
 	{
 		GameplayManager game = Play();
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Run("enter Tom Coin", "hit Tom Planet");
 		Assert.Same(game.planetSound, game.deathSound.clip);
 		Assert.True(game.deathSound.isPlaying);
@@ -105,7 +109,7 @@ public class GameplayTests : PlayTest
 		Assert.Contains("Lose\n    Coins \"10\"", Commands.Screen());
 		Assert.Equal(10, Game.totalCoins);
 		Assert.Equal(10, PlayerPrefs.GetInt("BestCoins"));
-		Assert.StartsWith("Player,10,1,", Scores());
+		Assert.Matches(@"^Player,10,1,\d+\.\d{3},$", Scores());
 		Run("hit Tom Planet", "wait 1.1");
 		Assert.DoesNotContain("[vibrate]", Printed());
 	}
@@ -131,6 +135,14 @@ public class GameplayTests : PlayTest
 		Assert.DoesNotContain("ResumeButton", Commands.Screen());
 		Assert.Contains("[ad] banner 2 shown", Printed());
 		Assert.True(Tom.rb.velocity.x < -1);
+
+		Run("click GameplayManager.SetPause", "click GameplayManager.ResumeGame", "click GameplayManager.SetPause", "wait 1");
+		Assert.False(Tom.enabled || game.mainCamera.enabled);
+		Assert.DoesNotContain("shown", Printed());
+		Run("click GameplayManager.ResumeGame", "wait 0.4");
+		AndroidInAppPurchaseManager.Client.SetPaid(ProjectManager.noAds_Name);
+		Run("click iOSManager.BillingBuyProduct " + ProjectManager.noAds_Name, "click GameplayManager.SetPause");
+		Assert.Contains("[ad] banner 3 hidden", Printed());
 	}
 
 	[Fact]
@@ -161,6 +173,8 @@ public class GameplayTests : PlayTest
 		Assert.True(popCorn.explosion.activeSelf);
 		Run("wait 1");
 		Assert.False(popCorn.gameObject.activeSelf);
+		missile.SetLaunch();
+		Assert.True(missile.gameObject.activeSelf && missile.missile.activeSelf && !missile.explosion.activeSelf);
 	}
 
 	[Fact]
@@ -174,6 +188,9 @@ public class GameplayTests : PlayTest
 		Assert.Contains("Win\n    PlayerName \"Zoe\"", Commands.Screen());
 		Assert.Equal(1, Tom.rb.velocity.y, 3);
 		Assert.StartsWith("Zoe,10,", Scores());
+		Run("key Escape", "hit Tom Planet", "wait 1.1");
+		Assert.Equal(WIN, game.state);
+		Assert.Equal(10, Game.totalCoins);
 
 		Run("click GameplayManager.ShareWinScreenshot");
 		Assert.False(game.disableObjects[0].activeSelf);

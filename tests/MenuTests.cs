@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,7 +15,7 @@ public class MenuTests : GameTest
 
 	static void SeedScores()
 	{
-		foreach (string row in new[] { "Bob&score=500&level=3&time=300", "Ana&score=20000&level=7&time=7260", "Cy&score=9000&level=5&time=60" })
+		foreach (string row in new[] { "Bob&score=500&level=3&time=300.5", "Ana&score=20000&level=7&time=7260", "Cy&score=9000&level=5&time=60" })
 		{
 			new WWW(ProjectManager.addScoreURL + "name=" + row);
 		}
@@ -57,7 +58,9 @@ public class MenuTests : GameTest
 		Run("wait 3", "click MenuUI.SetOptions", "click MenuUI.SetCredits true", "wait 1");
 		Assert.True(Shows("Credits") && !Shows("Options"));
 		Assert.Equal(Menu.musicClips[1], Menu.musicSource.clip);
-		Run("click MenuUI.SetCredits false", "click MenuUI.SetShop false", "wait 1");
+		Run("key Escape", "wait 1", "click MenuUI.SetOptions", "click MenuUI.SetShop false", "click MenuUI.BackShop", "wait 1");
+		Assert.True(Shows("Options") && !Shows("Credits"));
+		Run("click MenuUI.SetCredits true", "click MenuUI.SetCredits false", "click MenuUI.SetShop false", "wait 1");
 		Assert.True(Shows("Shop") && !Shows("Options"));
 		Assert.Equal(Menu.musicClips[2], Menu.musicSource.clip);
 		Run("click MenuUI.BackShop", "wait 1");
@@ -180,6 +183,7 @@ public class MenuTests : GameTest
 		Game.playerName = "Cy";
 		Game.bestCoins = 9000;
 		Game.bestLevel = 5;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Run("click MenuUI.SetLeaderboard", "wait 0.1");
 		string screen = Commands.Screen();
 		Assert.Contains("TimeRow1\n        GlobalLeaderboard_JustBar_Pos \"#1\"\n        GlobalLeaderboard_JustBar_Name \"Ana\"\n        GlobalLeaderboard_JustBar_Score \"02h 01m\"", screen);

@@ -31,7 +31,13 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) { return Engine.keys.Contains(key); }
-		public static float GetAxis(string axisName) { return 0; }
+		// The arrow keys down this frame: Horizontal is right less left, Vertical up less down.
+		public static float GetAxis(string axisName)
+		{
+			bool horizontal = axisName == "Horizontal";
+			return (Engine.keys.Contains(horizontal ? KeyCode.RightArrow : KeyCode.UpArrow) ? 1 : 0)
+				- (Engine.keys.Contains(horizontal ? KeyCode.LeftArrow : KeyCode.DownArrow) ? 1 : 0);
+		}
 		public static int touchCount { get { return Engine.touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])Engine.touches.Clone(); } }
 	}
