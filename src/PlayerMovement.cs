@@ -548,7 +548,7 @@ public class PlayerMovement : MonoBehaviour
 
             if (other.gameObject.name.Contains("CoinExtra")) {
                 if (extraCoinExplosions[index] != null) {
-                    GameObject explosion = (GameObject)Instantiate(extraCoinExplosions[index], other.transform.position, Quaternion.identity);
+                    GameObject explosion = Instantiate(extraCoinExplosions[index], other.transform.position, Quaternion.identity);
                     Destroy(explosion, 2);
                 }
 
@@ -593,7 +593,7 @@ public class PlayerMovement : MonoBehaviour
                 scoreTextClass.special.transform.position = new Vector3(0f, scoreTextClass.special.transform.position.y, scoreTextClass.special.transform.position.z);
 
                 // Diamond always uses the last explosion entry.
-                GameObject explosion = (GameObject)Instantiate(extraCoinExplosions[extraCoinExplosions.Length - 1], other.transform.position, Quaternion.identity);
+                GameObject explosion = Instantiate(extraCoinExplosions[extraCoinExplosions.Length - 1], other.transform.position, Quaternion.identity);
                 Destroy(explosion, 2);
 
                 gameManager.totalSurprise--;

@@ -40,7 +40,7 @@ public class SpaceMonkey : MonoBehaviour
                 // Fires one shot every timer seconds.
                 if(timeCounter >= timer)
                 {
-                    GameObject newBanana = (GameObject) Instantiate(monkeyPrefab, shotPivot.position, Quaternion.identity);
+                    GameObject newBanana = Instantiate(monkeyPrefab, shotPivot.position, Quaternion.identity);
                     newBanana.name = monkeyPrefab.name;
                     
                     // A negative x scale means the monkey is mirrored, so it fires right;

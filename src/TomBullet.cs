@@ -22,7 +22,7 @@ public class TomBullet : MonoBehaviour {
 
 	private void GiveCoins (Vector2 position) {
 		manager.AddCoins(coinsReward);
-		GameObject _effect = (GameObject)Instantiate(coinText, position, Quaternion.identity);
+		GameObject _effect = Instantiate(coinText, position, Quaternion.identity);
 		_effect.name = coinText.name;
 		// worldSpaceStays is false so the canvas does not rescale the popup; the world position is
 		// reapplied on the next line.
@@ -40,42 +40,42 @@ public class TomBullet : MonoBehaviour {
 		// reaches the "Martian" equality test, but "Sputnik" or "Tie_" matches win over later
 		// Contains checks.
 		if(other.gameObject.name.Contains("PopCorn")) {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
 			GiveCoins(other.transform.position);
 			other.gameObject.GetComponent<PopCorn>().ExplodePopCorn();
 			Destroy(gameObject);
 
 		} else if(other.gameObject.name == "Alien") {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
 			GiveCoins(other.transform.position);
 			other.gameObject.GetComponent<Alien>().DestroyAlien();
 			Destroy(gameObject);
 			
 		} else if(other.gameObject.name == "Martian") {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
 			GiveCoins(other.transform.position);
 			Destroy(other.gameObject);
 			Destroy(gameObject);
 			
 		} else if(other.gameObject.name.Contains("Tie_")) {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
 			GiveCoins(other.transform.position);
 			Destroy(other.gameObject);
 			Destroy(gameObject);
 
 		} else if(other.gameObject.name.Contains("Sputnik")) {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
 			GiveCoins(other.transform.position);
 			Destroy(other.gameObject);
 			Destroy(gameObject);
 
 		} else if(other.gameObject.name.Contains("Martian_")) {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
             GiveCoins(other.transform.position);
             // Deactivated rather than destroyed, so the object can be reused.
@@ -83,7 +83,7 @@ public class TomBullet : MonoBehaviour {
             Destroy(gameObject);
             
 		} else if(other.gameObject.name.Contains("Candy_")) {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			_effect.transform.localScale *= 0.5f;
 			Destroy (_effect, 2);
 			GiveCoins(other.transform.position);
@@ -91,7 +91,7 @@ public class TomBullet : MonoBehaviour {
 			Destroy(gameObject);
 
 		} else if(other.gameObject.name.Contains("Monkey")) {
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
             GiveCoins(other.transform.position);
 			// Deactivates the parent, so the collider must sit on a child of the monkey root or
@@ -101,7 +101,7 @@ public class TomBullet : MonoBehaviour {
 
 		} else {
 			// Any other contact still consumes the bullet, with an explosion but no coins.
-			GameObject _effect = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			GameObject _effect = Instantiate(explosion, transform.position, Quaternion.identity);
 			Destroy (_effect, 2);
 			
 			Destroy (gameObject);

@@ -273,7 +273,7 @@ public class Weapon : MonoBehaviour {
                 gameManager.totalBullets--;
             }
 			for(int i = 0; i < elements[gameManager.activeSkin].SourceBullet.Length; i++) {
-				GameObject _bulletGO = Instantiate(bulletPrefab, elements[gameManager.activeSkin].SourceBullet[i].position, Quaternion.identity) as GameObject;
+				GameObject _bulletGO = Instantiate(bulletPrefab, elements[gameManager.activeSkin].SourceBullet[i].position, Quaternion.identity);
 				_bulletGO.name = bulletPrefab.name;
 
 				Vector2 _velocity = elements[gameManager.activeSkin].velocity;
