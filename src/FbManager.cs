@@ -103,7 +103,7 @@ public class FbManager : MonoBehaviour
 	{
 		if(!string.IsNullOrEmpty(result.Url))
 		{
-			appLink = "" + result.Url + "";
+			appLink = result.Url;
 			ProjectManager.DebugMessage("FbManager: loaded app link: " + appLink);
 		}
 		else

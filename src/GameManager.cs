@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using System;
 
@@ -308,12 +307,7 @@ public class GameManager : MonoBehaviour
 		else
 		{
 			ProjectManager.DebugMessage(hs_get.text);
-			auxData = hs_get.text.Split(new string[]{ "," }, StringSplitOptions.None);
-			string[] normalized = new string[auxData.Length];
-			for(int i=0; i<normalized.Length; i++)
-			{
-				normalized[i] = auxData[i];
-			}
+			string[] normalized = hs_get.text.Split(new string[]{ "," }, StringSplitOptions.None);
 			this.auxData = new string[normalized.Length-1];
 			for(int i=0; i<this.auxData.Length; i++)
 			{
@@ -343,16 +337,10 @@ public class GameManager : MonoBehaviour
 				even = !even;
 			}
 
-			List<int> result = new List<int>();
-			for(int i=0; i<auxCodes.Length; i++)
-			{
-				result.Add(auxCodes[i]);
-			}
-
-			codes = new int[result.Count];
+			codes = new int[auxCodes.Length];
 			for(int i=0; i<codes.Length; i++)
 			{
-				codes[i] = result[i];
+				codes[i] = auxCodes[i];
 			}
 
 			if(auxData.Length > 0)
@@ -372,12 +360,7 @@ public class GameManager : MonoBehaviour
 		else
 		{
 			ProjectManager.DebugMessage(social_get.text);
-			auxData = social_get.text.Split(new string[]{ "," }, StringSplitOptions.None);
-			string[] normalized = new string[auxData.Length];
-			for(int i=0; i<normalized.Length; i++)
-			{
-				normalized[i] = auxData[i];
-			}
+			string[] normalized = social_get.text.Split(new string[]{ "," }, StringSplitOptions.None);
 			this.auxData = new string[normalized.Length-1];
 			for(int i=0; i<this.auxData.Length; i++)
 			{
@@ -408,29 +391,16 @@ public class GameManager : MonoBehaviour
 				even = !even;
 			}
 			
-			List<int> result = new List<int>();
-			List<int> resultB = new List<int>();
-
-			for(int i=0; i<auxCodes.Length; i++)
-			{
-				result.Add(auxCodes[i]);
-			}
-
-			for(int i=0; i<auxUsed.Length; i++)
-			{
-				resultB.Add(auxUsed[i]);
-			}
-
-			socialCodes = new int[result.Count];
+			socialCodes = new int[auxCodes.Length];
 			for(int i=0; i<socialCodes.Length; i++)
 			{
-				socialCodes[i] = result[i];
+				socialCodes[i] = auxCodes[i];
 			}
 
-			unlockType = new int[resultB.Count];
+			unlockType = new int[auxUsed.Length];
 			for(int i=0; i<unlockType.Length; i++)
 			{
-				unlockType[i] = resultB[i];
+				unlockType[i] = auxUsed[i];
 			}
 			
 			if(auxData.Length > 0)

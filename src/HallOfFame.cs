@@ -41,8 +41,6 @@ public class HallOfFame : MonoBehaviour {
 
 
 		private string FormatTime (float time) {
-			string _text = string.Empty;
-
 			int h = 0;
 			int m = Mathf.FloorToInt(time / 60);
 			while(m >= 60) {
@@ -50,13 +48,11 @@ public class HallOfFame : MonoBehaviour {
 				m -= 60;
 			}
 
-			_text = h.ToString("00") + "h " + m.ToString("00") + "m";
-
-			return _text;
+			return h.ToString("00") + "h " + m.ToString("00") + "m";
 		}
 
 		public void SetPlayer () {
-			Color _color = new Color32(247, 170, 13, 255);;
+			Color _color = new Color32(247, 170, 13, 255);
 			posTex.color = _color;
 			nameTex.color = _color;
 			scoreTex.color = _color;
@@ -158,11 +154,7 @@ public class HallOfFame : MonoBehaviour {
 		} else {
 			ProjectManager.DebugMessage(hs_get.text);
 
-			auxData = hs_get.text.Split(new string[]{","}, System.StringSplitOptions.None);
-			string[] _saveData = new string[auxData.Length];
-			for(int i = 0; i < _saveData.Length; i++) {
-				_saveData[i] = auxData[i];
-			}
+			string[] _saveData = hs_get.text.Split(new string[]{","}, System.StringSplitOptions.None);
 			auxData = new string[_saveData.Length - 1];
 			for(int i = 0; i < auxData.Length; i++) {
 				auxData[i] = _saveData[i];
@@ -259,11 +251,7 @@ public class HallOfFame : MonoBehaviour {
 		} else {
 			ProjectManager.DebugMessage(hs_get.text);
 			
-			auxData = hs_get.text.Split(new string[]{","}, System.StringSplitOptions.None);
-			string[] _saveData = new string[auxData.Length];
-			for(int i = 0; i < _saveData.Length; i++) {
-				_saveData[i] = auxData[i];
-			}
+			string[] _saveData = hs_get.text.Split(new string[]{","}, System.StringSplitOptions.None);
 			auxData = new string[_saveData.Length - 1];
 			for(int i = 0; i < auxData.Length; i++) {
 				auxData[i] = _saveData[i];

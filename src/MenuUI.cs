@@ -707,13 +707,8 @@ public class MenuUI : MonoBehaviour
             // Throws if the reply has no "name" field.
             gameManager.playerName = profile["name"].ToString();
 
-            bool connected = true;
-
-            if (connected)
-            {
-                ProjectManager.DebugMessage("MenuUI: player name updated to " + gameManager.playerName);
-                playerNameText.text = gameManager.playerName;
-            }
+            ProjectManager.DebugMessage("MenuUI: player name updated to " + gameManager.playerName);
+            playerNameText.text = gameManager.playerName;
 
             // Marking the login and adding coins are saved together, so the bonus is not given
             // again on a later start.
