@@ -744,9 +744,9 @@ public class PlayerMovement : MonoBehaviour
                         }
                         else {
                             // About 70% of deaths play Die and 30% play Die2.
-                            float normalized = Random.Range(0f, 100f);
+                            float chance = Random.Range(0f, 100f);
 
-                            if (normalized < 70)
+                            if (chance < 70)
                                 anim.SetTrigger("Die");
                             else
                                 anim.SetTrigger("Die2");
@@ -807,9 +807,9 @@ public class PlayerMovement : MonoBehaviour
                                 }
                             }
                             else {
-                                float normalized = Random.Range(0f, 100f);
+                                float chance = Random.Range(0f, 100f);
 
-                                if (normalized < 70)
+                                if (chance < 70)
                                     anim.SetTrigger("Die");
                                 else
                                     anim.SetTrigger("Die2");
@@ -833,9 +833,9 @@ public class PlayerMovement : MonoBehaviour
                         }
                     }
                     else {
-                        float normalized = Random.Range(0f, 100f);
+                        float chance = Random.Range(0f, 100f);
 
-                        if (normalized < 70)
+                        if (chance < 70)
                             anim.SetTrigger("Die");
                         else
                             anim.SetTrigger("Die2");

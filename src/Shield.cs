@@ -26,11 +26,11 @@ public class Shield : MonoBehaviour {
     private void Awake() {
         // Assumes the root's first child holds the PlayerMovement, so its colliders never hit this
         // shield.
-        Collider2D[] collider2DArray = transform.root.GetChild(0).GetComponent<PlayerMovement>().colliders;
+        Collider2D[] playerColliders = transform.root.GetChild(0).GetComponent<PlayerMovement>().colliders;
         Collider2D thisCollider = GetComponent<Collider2D>();
 
-        for (int i = 0; i < collider2DArray.Length; i++) {
-            Physics2D.IgnoreCollision(collider2DArray[i], thisCollider);
+        for (int i = 0; i < playerColliders.Length; i++) {
+            Physics2D.IgnoreCollision(playerColliders[i], thisCollider);
         }
 
         // Hidden at start; SetShield reactivates it.

@@ -18,7 +18,7 @@ public class ShopUI : MonoBehaviour {
 		private int finalPrice;
 		private int finalindex;
 		
-		private GameManager gam;
+		private GameManager gameManager;
 		private ShopUI shop;
 
 		public void Initialize(GameManager gm, ShopUI shopUI, int index)
@@ -129,7 +129,7 @@ public class ShopUI : MonoBehaviour {
 					}
 					finalindex = index;
 					finalPrice = finalprice;
-					gam = gm;
+					gameManager = gm;
 					needAnim = true;
 
 					if(finalprice <= GameManager.Instance.totalCoins)
@@ -156,16 +156,16 @@ public class ShopUI : MonoBehaviour {
 		{
 			timeCounter = 0;
 			needAnim = false;
-			if(finalPrice <= gam.totalCoins)
+			if(finalPrice <= gameManager.totalCoins)
 			{
-				gam.totalCoins -= finalPrice;
-				gam.unlockSkin[finalindex] = 1;
-				gam.activeSkin = finalindex;
+				gameManager.totalCoins -= finalPrice;
+				gameManager.unlockSkin[finalindex] = 1;
+				gameManager.activeSkin = finalindex;
 				state = ShopElementState.EQUIPPED;
 				equip.SetActive(false);
 				buy.SetActive(false);
 				equipped.SetActive(true);
-				gam.SaveData();
+				gameManager.SaveData();
 			}
 		}
 
