@@ -622,7 +622,7 @@ public class GameplayManager : MonoBehaviour
 
     void OpenRatePopUp()
     {
-        iosManager.EventRatePopUp("Do you like the game?", "Please, rate to support for new updates and games!");
+        iosManager.EventRatePopUp(ProjectManager.appRate_Title, ProjectManager.appRate_Message);
     }
 
     public void DeathPlanet()
