@@ -1,5 +1,5 @@
-// The game scene's jobs (JOBS.md 21 to 33, power-ups and weapon in PowerUpTests), then the rules of
-// a game over they rest on.
+// The game scene's jobs (power-ups and weapon in PowerUpTests), then the rules of a game over they
+// rest on.
 using System.Globalization;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 34 to 36: the device dialog, the AdMob rewarded video and the share sheet.
+// The device dialog, the AdMob rewarded video and the share sheet.
 public class PlatformTests : GameTest
 {
 	[Fact]

@@ -1,4 +1,4 @@
-// Power-ups from stock and the weapon (JOBS.md 25 and 26), then the rules of the stocks.
+// Power-ups from stock and the weapon, then the rules of the stocks.
 using UnityEngine;
 using Xunit;
 using static GameplayManager.GameplayStates;
