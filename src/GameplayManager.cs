@@ -478,7 +478,6 @@ public class GameplayManager : MonoBehaviour
         menuTrans = pauseTrans;
         needMenu = true;
         menuCounter = 0f;
-        menuTrans = pauseTrans;
 
         if (levelManager)
         {
